@@ -89,16 +89,8 @@ namespace WexInstaller.Plugins
 
 		private bool ServiceNameAvailable(string name)
 		{
-            ServiceController[] controllers = ServiceController.GetServices();
-
-            foreach (ServiceController controller in controllers)
-            {
-                // The comparison ignores case, so "mysql55" collides with an existing "MySQL55".
-                if (controller.ServiceName.Equals(name, StringComparison.InvariantCultureIgnoreCase))
-                    return false;
-            }
-
-			return true;
+            // The service manager ignores case, so "mysql55" collides with an existing "MySQL55".
+            return !Controller.ScManager.ServiceExists(name);
 		}
 
 		/// <summary>

@@ -1,0 +1,10 @@
+namespace WexInstaller.Core
+{
+    public enum ConfigState
+    {
+        ReadyForConfiguration,
+        ConfigurationInProgress,
+        ConfigurationComplete,
+        ConfigurationError
+    }
+}

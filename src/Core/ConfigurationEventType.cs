@@ -1,0 +1,9 @@
+namespace WexInstaller.Core
+{
+    public enum ConfigurationEventType
+    {
+        Information,
+        CurrentTaskEndedSuccessfully,
+        Error
+    }
+}

@@ -1,0 +1,9 @@
+namespace WexInstaller.Core
+{
+    public enum ProductState
+    {
+        Installing,
+        Updating,
+        Uninstalling
+    }
+}

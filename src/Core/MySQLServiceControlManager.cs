@@ -69,11 +69,13 @@ namespace WexInstaller.Core
         }
 
         /// <summary>
-        /// The command line that the service runs.
+        /// The command line that the service runs; empty for a service that does not exist.
         /// </summary>
         public string BinaryPath(string name)
         {
-            return Regex.Match(Run("qc", name), @"BINARY_PATH_NAME\s*:\s*(.*?)\r?$", RegexOptions.Multiline).Groups[1].Value;
+            string output;
+            RunSc(out output, "qc", name);
+            return Regex.Match(output, @"BINARY_PATH_NAME\s*:\s*(.*?)\r?$", RegexOptions.Multiline).Groups[1].Value;
         }
 
         /// <summary>
@@ -96,7 +98,7 @@ namespace WexInstaller.Core
             while (this.GetServiceStatus(name) != status)
             {
                 if (watch.Elapsed > StatusTimeout)
-                    throw new TimeoutException(string.Format("Service {0} did not reach {1}.", name, status));
+                    throw new System.TimeoutException(string.Format("Service {0} did not reach {1}.", name, status));
                 Thread.Sleep(250);
             }
         }

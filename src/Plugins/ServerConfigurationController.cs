@@ -220,6 +220,9 @@ namespace WexInstaller.Plugins
                 // next we will get the config file from the service name
                 if (this.Reconfigure)
                 {
+                    // No page asks for the service when reconfiguring, so the existing one is
+                    // updated and restarted.
+                    this.CreateService = true;
                     // Matches the command line that ProcessService writes, e.g.
                     // "C:\mysql\bin\mysqld" --defaults-file="C:\data\my.ini" MySQL55, with a space
                     // on both sides of the option; without that shape ExistingConfigFile stays

@@ -37,338 +37,144 @@ namespace WexInstaller.Plugins.Properties {
             }
         }
         
-        /// <summary>
-        ///   Overrides the current thread's CurrentUICulture property for all
-        ///   resource lookups using this strongly typed resource class.
-        /// </summary>
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
-            get {
-                return resourceCulture;
-            }
-            set {
-                resourceCulture = value;
-            }
-        }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Dedicated MySQL Server Machine
-        /// </summary>
         internal static string ConfigMachineTypeDedicated {
-            get {
-                return ResourceManager.GetString("ConfigMachineTypeDedicated", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ConfigMachineTypeDedicated", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Developer Machine
-        /// </summary>
+
         internal static string ConfigMachineTypeDevelopment {
-            get {
-                return ResourceManager.GetString("ConfigMachineTypeDevelopment", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ConfigMachineTypeDevelopment", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Server Machine
-        /// </summary>
+
         internal static string ConfigMachineTypeServer {
-            get {
-                return ResourceManager.GetString("ConfigMachineTypeServer", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ConfigMachineTypeServer", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Configuring the Windows service failed.
-        /// </summary>
+
         internal static string ServerConfigEventConfigureServiceError {
-            get {
-                return ResourceManager.GetString("ServerConfigEventConfigureServiceError", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventConfigureServiceError", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Configuring the Windows service.
-        /// </summary>
+
         internal static string ServerConfigEventConfigureServiceInfo {
-            get {
-                return ResourceManager.GetString("ServerConfigEventConfigureServiceInfo", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventConfigureServiceInfo", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The Windows service is configured.
-        /// </summary>
+
         internal static string ServerConfigEventConfigureServiceSuccess {
-            get {
-                return ResourceManager.GetString("ServerConfigEventConfigureServiceSuccess", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventConfigureServiceSuccess", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Adding the firewall rule failed.
-        /// </summary>
+
         internal static string ServerConfigEventFirewallSettingFailed {
-            get {
-                return ResourceManager.GetString("ServerConfigEventFirewallSettingFailed", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventFirewallSettingFailed", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Adding a firewall rule for service {0} on port {1}.
-        /// </summary>
+
         internal static string ServerConfigEventFirewallSettingInfo {
-            get {
-                return ResourceManager.GetString("ServerConfigEventFirewallSettingInfo", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventFirewallSettingInfo", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Running netsh.exe with:{0}
-        /// </summary>
+
         internal static string ServerConfigEventFirewallSettingNetshCmd {
-            get {
-                return ResourceManager.GetString("ServerConfigEventFirewallSettingNetshCmd", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventFirewallSettingNetshCmd", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to netsh.exe answered: {0}
-        /// </summary>
+
         internal static string ServerConfigEventFirewallSettingNetshCmdResults {
-            get {
-                return ResourceManager.GetString("ServerConfigEventFirewallSettingNetshCmdResults", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventFirewallSettingNetshCmdResults", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The firewall rule is added.
-        /// </summary>
+
         internal static string ServerConfigEventFirewallSettingSucceeded {
-            get {
-                return ResourceManager.GetString("ServerConfigEventFirewallSettingSucceeded", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventFirewallSettingSucceeded", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The firewall rule could not be added; open the server's port in the firewall by hand.
-        /// </summary>
+
         internal static string ServerConfigEventFirewallSettingsTip {
-            get {
-                return ResourceManager.GetString("ServerConfigEventFirewallSettingsTip", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventFirewallSettingsTip", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The configuration template is not valid.
-        /// </summary>
+
         internal static string ServerConfigEventProcessTemplateError {
-            get {
-                return ResourceManager.GetString("ServerConfigEventProcessTemplateError", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventProcessTemplateError", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Writing the configuration file.
-        /// </summary>
+
         internal static string ServerConfigEventProcessTemplateInfo {
-            get {
-                return ResourceManager.GetString("ServerConfigEventProcessTemplateInfo", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventProcessTemplateInfo", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The configuration file is written.
-        /// </summary>
+
         internal static string ServerConfigEventProcessTemplateSuccess {
-            get {
-                return ResourceManager.GetString("ServerConfigEventProcessTemplateSuccess", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventProcessTemplateSuccess", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Setting the root password failed: {0}
-        /// </summary>
+
         internal static string ServerConfigEventSecuritySettingsError {
-            get {
-                return ResourceManager.GetString("ServerConfigEventSecuritySettingsError", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventSecuritySettingsError", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Setting the root password.
-        /// </summary>
+
         internal static string ServerConfigEventSecuritySettingsInfo {
-            get {
-                return ResourceManager.GetString("ServerConfigEventSecuritySettingsInfo", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventSecuritySettingsInfo", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The root password is set.
-        /// </summary>
+
         internal static string ServerConfigEventSecuritySettingsSuccess {
-            get {
-                return ResourceManager.GetString("ServerConfigEventSecuritySettingsSuccess", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventSecuritySettingsSuccess", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Updating the start menu shortcut failed.
-        /// </summary>
+
         internal static string ServerConfigEventShortcutError {
-            get {
-                return ResourceManager.GetString("ServerConfigEventShortcutError", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventShortcutError", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Updating the start menu shortcut.
-        /// </summary>
+
         internal static string ServerConfigEventShortcutInfo {
-            get {
-                return ResourceManager.GetString("ServerConfigEventShortcutInfo", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventShortcutInfo", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The start menu shortcut is updated.
-        /// </summary>
+
         internal static string ServerConfigEventShortcutSucceeded {
-            get {
-                return ResourceManager.GetString("ServerConfigEventShortcutSucceeded", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventShortcutSucceeded", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Starting the Windows service.
-        /// </summary>
+
         internal static string ServerConfigEventStartServiceInfo {
-            get {
-                return ResourceManager.GetString("ServerConfigEventStartServiceInfo", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventStartServiceInfo", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The Windows service is started.
-        /// </summary>
+
         internal static string ServerConfigEventStartServiceSuccess {
-            get {
-                return ResourceManager.GetString("ServerConfigEventStartServiceSuccess", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventStartServiceSuccess", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to Checking the configuration template.
-        /// </summary>
+
         internal static string ServerConfigEventValidTemplateInfo {
-            get {
-                return ResourceManager.GetString("ServerConfigEventValidTemplateInfo", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventValidTemplateInfo", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The configuration template is valid.
-        /// </summary>
+
         internal static string ServerConfigEventValidTemplateSuccess {
-            get {
-                return ResourceManager.GetString("ServerConfigEventValidTemplateSuccess", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigEventValidTemplateSuccess", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The port must be a number from 80 to 65535.
-        /// </summary>
+
         internal static string ServerConfigInvalidPort {
-            get {
-                return ResourceManager.GetString("ServerConfigInvalidPort", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigInvalidPort", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The password must have at least 4 characters.
-        /// </summary>
+
         internal static string ServerConfigPasswordNotGoodEnough {
-            get {
-                return ResourceManager.GetString("ServerConfigPasswordNotGoodEnough", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigPasswordNotGoodEnough", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The passwords do not match.
-        /// </summary>
+
         internal static string ServerConfigPasswordsDoNotMatch {
-            get {
-                return ResourceManager.GetString("ServerConfigPasswordsDoNotMatch", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigPasswordsDoNotMatch", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to The port is already in use.
-        /// </summary>
+
         internal static string ServerConfigPortInUse {
-            get {
-                return ResourceManager.GetString("ServerConfigPortInUse", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigPortInUse", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized string similar to A service of this name already exists.
-        /// </summary>
+
         internal static string ServerConfigServiceNameInUse {
-            get {
-                return ResourceManager.GetString("ServerConfigServiceNameInUse", resourceCulture);
-            }
+            get { return ResourceManager.GetString("ServerConfigServiceNameInUse", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Bitmap.
-        /// </summary>
+
         internal static System.Drawing.Bitmap fading_divider {
-            get {
-                object obj = ResourceManager.GetObject("fading_divider", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
-            }
+            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("fading_divider", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Bitmap.
-        /// </summary>
+
         internal static System.Drawing.Bitmap server_config_networking {
-            get {
-                object obj = ResourceManager.GetObject("server_config_networking", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
-            }
+            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("server_config_networking", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Bitmap.
-        /// </summary>
+
         internal static System.Drawing.Bitmap server_config_security {
-            get {
-                object obj = ResourceManager.GetObject("server_config_security", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
-            }
+            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("server_config_security", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Bitmap.
-        /// </summary>
+
         internal static System.Drawing.Bitmap server_config_windows {
-            get {
-                object obj = ResourceManager.GetObject("server_config_windows", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
-            }
+            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("server_config_windows", resourceCulture); }
         }
-        
-        /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Bitmap.
-        /// </summary>
+
         internal static System.Drawing.Bitmap warning_sign {
-            get {
-                object obj = ResourceManager.GetObject("warning_sign", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
-            }
+            get { return (System.Drawing.Bitmap)ResourceManager.GetObject("warning_sign", resourceCulture); }
         }
     }
 }

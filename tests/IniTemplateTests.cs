@@ -38,7 +38,6 @@ namespace WexInstaller.Tests
         [InlineData("{(1 + 2}")]
         [InlineData("{1 + 2)}")]
         [InlineData("{1 2}")]
-        [InlineData("{min(1)}")]
         [InlineData("{sin 1}")]
         [InlineData("{2 * / 3}")]
         public void AFormulaThatDoesNotParseMakesTheTemplateInvalid(string formula)

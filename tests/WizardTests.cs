@@ -30,15 +30,22 @@ namespace WexInstaller.Tests
         }
 
         [Fact]
-        public void TheFirstPageSetsTheServerType()
+        public void TheFirstPageSetsTheServerTypeAndExistingDataAsksForTheCurrentPassword()
         {
+            Product product = TestEnvironment.Install("7.1.1");
+            Directory.CreateDirectory(Path.Combine(TestEnvironment.Root, "7.1.1", "data"));
             ServerConfigurationController controller;
-            WizardForm wizard = Start(TestEnvironment.Install("7.1.1"), out controller);
+            WizardForm wizard = Start(product, out controller);
             ServerConfigStep1 page = Assert.IsType<ServerConfigStep1>(wizard.CurrentPage);
             TestEnvironment.Field<RadioButton>(page, "dedicatedMachine").Checked = true;
             wizard.NextClicked();
-            Assert.IsType<ServerConfigStep2>(wizard.CurrentPage);
             Assert.Equal(ServerInstallationType.Dedicated, controller.ServerInstallType);
+            ServerConfigStep2 page2 = Assert.IsType<ServerConfigStep2>(wizard.CurrentPage);
+            TextBox existing = TestEnvironment.Field<TextBox>(page2, "existingRootPassword");
+            Assert.True(existing.Visible);
+            existing.Text = "old1";
+            page2.Next();
+            Assert.Equal("old1", controller.ExistingRootPassword);
             wizard.Close();
         }
 

@@ -37,20 +37,11 @@ namespace WexInstaller.Core
 
         public virtual string DataDir { get; set; }
 
-        public virtual int NumPages
-        {
-            get { return 0; }
-        }
+        public abstract int NumPages { get; }
 
-        public virtual UserControl[] Pages
-        {
-            get { return new UserControl[0]; }
-        }
+        public abstract UserControl[] Pages { get; }
 
-        public virtual bool IsRunning
-        {
-            get { return false; }
-        }
+        public abstract bool IsRunning { get; }
 
         /// <summary>
         /// Takes one key=value setting; keys ignore case, and a value that does not parse leaves the

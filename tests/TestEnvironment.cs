@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
-using System.Windows.Forms;
 using WexInstaller.Core;
 using Xunit;
 

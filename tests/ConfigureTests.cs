@@ -14,24 +14,15 @@ namespace WexInstaller.Tests
     /// </summary>
     public class ConfigureTests
     {
-        private static ServerConfigurationController Controller(Product product, params string[] settings)
+        private static ServerConfigurationController Controller(params string[] args)
         {
-            ServerConfigurationController controller = (ServerConfigurationController)Program.CreateController(product);
-            controller.Initialize(false);
-            if (product.CurrentState != ProductState.Uninstalling)
-            {
-                controller.PreAction();
-                controller.PostAction();
-            }
-            foreach (string setting in settings)
-                controller.SetConfigurationValue(setting.Split('='));
-            return controller;
+            return (ServerConfigurationController)Program.Prepare(args);
         }
 
         private static ServerConfigurationController ConfigureNew(string version, int port)
         {
-            ServerConfigurationController controller = Controller(TestEnvironment.Install(version),
-                "port=" + port, "enabletcpip=true", "rootpassword=secret", "servicename=MySQL" + version.Replace(".", ""));
+            TestEnvironment.Install(version);
+            ServerConfigurationController controller = Controller(version, "port=" + port, "enabletcpip=true", "rootpassword=secret", "servicename=MySQL" + version.Replace(".", ""));
             string reports = TestEnvironment.Configure(controller);
             Assert.True(controller.CurrentState == ConfigState.ConfigurationComplete, reports);
             return controller;
@@ -42,7 +33,7 @@ namespace WexInstaller.Tests
         /// </summary>
         private static void Remove(string version)
         {
-            Controller(new Product(Program.ProductName, version) { CurrentState = ProductState.Uninstalling }).PreAction();
+            Controller(version, "remove");
         }
 
         private static void Connect(int port, string password)
@@ -97,9 +88,7 @@ namespace WexInstaller.Tests
             ServerConfigurationController installed = ConfigureNew("5.7.20", port);
             try
             {
-                ServerConfigurationController controller = Controller(
-                    new Product(Program.ProductName, "5.7.20") { CurrentState = ProductState.Updating, IsUpgrade = true },
-                    "existingpassword=secret", "rootpassword=secret2");
+                ServerConfigurationController controller = Controller("5.7.20", "upgrade", "existingpassword=secret", "rootpassword=secret2");
                 Assert.True(controller.Reconfigure);
                 Assert.Equal(0, controller.NumPages);
                 Assert.Equal(installed.Template.ConfigurationFile, controller.ExistingConfigFile);

@@ -17,7 +17,7 @@ namespace WexInstaller.Tests
             TestEnvironment.Run("chmod", "+x " + folder + "bin/svc");
             string binaryPath = string.Format("\"{0}bin\\svc\" --defaults-file=\"{0}my.ini\" TestService", folder);
 
-            MySQLServiceControlManager manager = new MySQLServiceControlManager();
+            MySQLServiceControlManager manager = TestEnvironment.Services;
             Assert.False(manager.ServiceExists("TestService"));
             manager.Add("TestService", "Test Service", binaryPath);
             Assert.True(manager.ServiceExists("testservice"));
@@ -36,7 +36,7 @@ namespace WexInstaller.Tests
         [Fact]
         public void AnUnknownServiceDoesNotExist()
         {
-            MySQLServiceControlManager manager = new MySQLServiceControlManager();
+            MySQLServiceControlManager manager = TestEnvironment.Services;
             Assert.False(manager.ServiceExists("NoSuchService"));
             Assert.Equal("", manager.BinaryPath("NoSuchService"));
             Assert.Throws<System.InvalidOperationException>(() => manager.Start("NoSuchService"));

@@ -20,6 +20,11 @@ namespace WexInstaller.Tests
     {
         public static readonly string Root = Path.Combine(Path.GetTempPath(), "wex-tests-" + Guid.NewGuid().ToString("N").Substring(0, 8));
 
+        /// <summary>
+        /// The service manager; reaching it through this class points sc.exe at the stand-in first.
+        /// </summary>
+        public static readonly MySQLServiceControlManager Services = new MySQLServiceControlManager();
+
         static TestEnvironment()
         {
             string stubs = AppDomain.CurrentDomain.BaseDirectory;

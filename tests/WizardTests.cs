@@ -15,14 +15,10 @@ namespace WexInstaller.Tests
     /// </summary>
     public class WizardTests
     {
-        private static WizardForm Start(Product product, out ServerConfigurationController controller, params string[] settings)
+        private static WizardForm Start(out ServerConfigurationController controller, params string[] args)
         {
-            controller = (ServerConfigurationController)Program.CreateController(product);
-            controller.Initialize(false);
-            controller.PreAction();
-            controller.PostAction();
-            foreach (string setting in settings)
-                controller.SetConfigurationValue(setting.Split('='));
+            TestEnvironment.Install(args[0]);
+            controller = (ServerConfigurationController)Program.Prepare(args);
             WizardForm wizard = new WizardForm(controller);
             wizard.Show();
             Application.DoEvents();
@@ -32,10 +28,9 @@ namespace WexInstaller.Tests
         [Fact]
         public void TheFirstPageSetsTheServerTypeAndExistingDataAsksForTheCurrentPassword()
         {
-            Product product = TestEnvironment.Install("7.1.1");
             Directory.CreateDirectory(Path.Combine(TestEnvironment.Root, "7.1.1", "data"));
             ServerConfigurationController controller;
-            WizardForm wizard = Start(product, out controller);
+            WizardForm wizard = Start(out controller, "7.1.1");
             ServerConfigStep1 page = Assert.IsType<ServerConfigStep1>(wizard.CurrentPage);
             TestEnvironment.Field<RadioButton>(page, "dedicatedMachine").Checked = true;
             wizard.NextClicked();
@@ -52,10 +47,9 @@ namespace WexInstaller.Tests
         [Fact]
         public void TheSecondPageChecksPortServiceAndPasswords()
         {
-            Product product = TestEnvironment.Install("7.2.1");
-            new MySQLServiceControlManager().Add("MySQL72", "MySQL72", "/bin/true");
+            TestEnvironment.Services.Add("MySQL72", "MySQL72", "/bin/true");
             ServerConfigurationController controller;
-            WizardForm wizard = Start(product, out controller);
+            WizardForm wizard = Start(out controller, "7.2.1");
             Button next = TestEnvironment.Field<Button>(wizard, "nextButton");
             wizard.NextClicked();
             ServerConfigStep2 page = Assert.IsType<ServerConfigStep2>(wizard.CurrentPage);
@@ -107,7 +101,7 @@ namespace WexInstaller.Tests
         public void TheWindowWalksThePagesThenConfigures()
         {
             ServerConfigurationController controller;
-            WizardForm wizard = Start(TestEnvironment.Install("7.3.1"), out controller, "createservice=false");
+            WizardForm wizard = Start(out controller, "7.3.1", "createservice=false");
             wizard.NextClicked();
             ServerConfigStep2 page = Assert.IsType<ServerConfigStep2>(wizard.CurrentPage);
             TestEnvironment.Field<CheckBox>(page, "createService").Checked = false;

@@ -22,6 +22,21 @@ namespace WexInstaller
                 Console.Error.WriteLine("usage: WexInstaller.exe <server version> [upgrade|remove] [key=value ...]");
                 return 2;
             }
+            ServerProductConfigurationController controller = Prepare(args);
+            if (controller.Owner.CurrentState == ProductState.Uninstalling) return 0;
+
+            Application.EnableVisualStyles();
+            WizardForm wizard = new WizardForm(controller);
+            Application.Run(wizard);
+            return controller.CurrentState == ConfigState.ConfigurationComplete ? 0 : 1;
+        }
+
+        /// <summary>
+        /// Makes the product and its controller from the command line and runs the steps before
+        /// the wizard; for a remove, these are all the steps.
+        /// </summary>
+        public static ServerProductConfigurationController Prepare(string[] args)
+        {
             string mode = args.Length > 1 && !args[1].Contains("=") ? args[1] : "install";
             Product product = new Product(ProductName, args[0]);
             product.IsUpgrade = mode == "upgrade";
@@ -33,17 +48,13 @@ namespace WexInstaller
             {
                 ApplySettings(controller, args);
                 controller.PreAction();
-                return 0;
+                return controller;
             }
             controller.PreAction();
             // The server package's own install runs between these two, done beforehand here.
             controller.PostAction();
             ApplySettings(controller, args);
-
-            Application.EnableVisualStyles();
-            WizardForm wizard = new WizardForm(controller);
-            Application.Run(wizard);
-            return controller.CurrentState == ConfigState.ConfigurationComplete ? 0 : 1;
+            return controller;
         }
 
         /// <summary>

@@ -102,11 +102,14 @@ namespace WexInstaller.Core
             foreach (IniTemplateStatic line in this.lines)
             {
                 IniTemplateFormula formula = line as IniTemplateFormula;
+                if (formula != null)
+                {
+                    output.Add(formula.Evaluate(variables));
+                    continue;
+                }
                 string key = line.LineAsRead.TrimStart('#').Split('=')[0].Trim();
                 string value;
-                if (formula != null)
-                    output.Add(formula.Evaluate(variables));
-                else if (settings.TryGetValue(key, out value) && value != null)
+                if (settings.TryGetValue(key, out value) && value != null)
                     output.Add(key + "=" + value);
                 else if (key == "skip-networking")
                     output.Add((this.EnableNetworking ? "#" : "") + key);

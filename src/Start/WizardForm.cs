@@ -85,7 +85,6 @@ namespace WexInstaller
                 this.StartConfiguration();
                 return;
             }
-            page.DataChanged -= this.PageDataChanged;
             page.DataChanged += this.PageDataChanged;
             this.pagePanel.Controls.Add(page);
             page.Activate();

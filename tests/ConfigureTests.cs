@@ -65,6 +65,24 @@ namespace WexInstaller.Tests
         }
 
         [Fact]
+        public void TheAdvancedFirewallFormServesWhereTheFirstFails()
+        {
+            int port = TestEnvironment.FreePort();
+            Environment.SetEnvironmentVariable("NETSH_NO_FIREWALL_CONTEXT", "1");
+            try
+            {
+                ConfigureNew("5.1.20", port);
+                Assert.Contains("TCP " + port + " Port " + port, File.ReadAllText(Path.Combine(TestEnvironment.Root, "firewall")));
+            }
+            finally
+            {
+                Remove("5.1.20");
+                Environment.SetEnvironmentVariable("NETSH_NO_FIREWALL_CONTEXT", null);
+            }
+            Assert.DoesNotContain("TCP " + port + " ", File.ReadAllText(Path.Combine(TestEnvironment.Root, "firewall")));
+        }
+
+        [Fact]
         public void AWrongExistingPasswordIsReported()
         {
             ServerConfigurationController controller = ConfigureNew("5.6.20", TestEnvironment.FreePort());

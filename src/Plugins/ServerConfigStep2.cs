@@ -203,17 +203,17 @@ namespace WexInstaller.Plugins
 			// is left on the controller in between.
 			Controller.RootPassword = null;
 
-            string password1 = rootPassword.Text.Trim();
-            string password2 = rootPasswordRepeat.Text.Trim();
+            string password1 = rootPassword.Text;
+            string password2 = rootPasswordRepeat.Text;
 
-			// Both entries are trimmed before comparing. A mismatch is reported before the minimum
-			// length of 4 characters is checked.
+			// The entries are compared as typed, since Next stores the first as typed; the minimum
+			// length of 4 characters, checked after a mismatch, counts no leading or trailing spaces.
 			if (password1 != password2)
 			{
 				rootPwdErrorSign.Visible = true;
 				rootPwdTip.SetToolTip(rootPwdErrorSign, Resources.ServerConfigPasswordsDoNotMatch);
 			}
-			else if (password1.Length < 4)
+			else if (password1.Trim().Length < 4)
 			{
                 rootPwdErrorSign.Visible = true;
                 rootPwdTip.SetToolTip(rootPwdErrorSign, Resources.ServerConfigPasswordNotGoodEnough);
@@ -334,7 +334,7 @@ namespace WexInstaller.Plugins
 
 			string serviceName = serviceNameEdit.Text.Trim();
 
-			serviceErrorSign.Visible = (serviceNameEdit.Text.Length == 0 || !ServiceNameAvailable(serviceName));
+			serviceErrorSign.Visible = (serviceName.Length == 0 || !ServiceNameAvailable(serviceName));
 			UpdateNextButton();
 		}
 

@@ -107,9 +107,14 @@ namespace WexInstaller.Plugins
             foreach (Process proc in procs)
             {
                 // The name test comes first so MainModule is read only for mysqld processes; both
-                // paths are lower-cased so the match ignores case.
-                if (proc.ProcessName.Contains("mysqld") && proc.MainModule.FileName.ToLowerInvariant() == lowerPath)
-                    return true;
+                // paths are lower-cased so the match ignores case. A process whose modules cannot
+                // be read is passed over.
+                try
+                {
+                    if (proc.ProcessName.Contains("mysqld") && proc.MainModule.FileName.ToLowerInvariant() == lowerPath)
+                        return true;
+                }
+                catch (System.ComponentModel.Win32Exception) { }
             }
 
             return false;
@@ -443,11 +448,11 @@ namespace WexInstaller.Plugins
         /// <returns>True if all security steps were successful.</returns>
         private bool ProcessSecuritySettings()
         {
+            MySql.Data.MySqlClient.MySqlCommand cmd = new MySql.Data.MySqlClient.MySqlCommand();
             try
             {
                 this.ReportStatus(Core.ConfigurationEventType.Information, Resources.ServerConfigEventSecuritySettingsInfo, this.CurrentPercent(11));
                 // start by setting the password directly on the mysql.user table
-                MySql.Data.MySqlClient.MySqlCommand cmd = new MySql.Data.MySqlClient.MySqlCommand();
 
                 // The port comes from the template, which keeps its earlier value when TCP/IP is
                 // off. Without an existing root password the connection is made with none.
@@ -476,6 +481,10 @@ namespace WexInstaller.Plugins
             {
                 this.ReportError(string.Format(Resources.ServerConfigEventSecuritySettingsError, e.Message));
                 this.processedSecuritySettings = false;
+            }
+            finally
+            {
+                if (cmd.Connection != null) cmd.Connection.Close();
             }
             return this.processedSecuritySettings;
         }
@@ -574,7 +583,7 @@ namespace WexInstaller.Plugins
             // The first form uses the netsh firewall context and the second the advfirewall
             // context; each suffix in addArgvs belongs to the form at the same index.
             string[] argvs = new string[]{" firewall {0} portopening protocol=TCP port={1} profile=ALL",
-                " advfirewall firewall {0} rule name=”Port {1}” protocol=TCP localport={1}"};
+                " advfirewall firewall {0} rule name=\"Port {1}\" protocol=TCP localport={1}"};
             // Quotes are stripped from the service name so it cannot end the quoted name argument
             // early.
             string[] addArgvs = new string[]{String.Format(" name=\"{0}\" mode=ENABLE scope=ALL", (serviceName ?? string.Empty).Replace("\"", string.Empty)),
@@ -598,6 +607,7 @@ namespace WexInstaller.Plugins
                 // pipe while this thread waits for it to exit.
                 string response = pipeproc.StandardOutput.ReadToEnd();
                 pipeproc.WaitForExit();
+                pipeproc.Close();
                 // A form counts as applied only when netsh prints this text; otherwise the next
                 // form is tried, at most two in all.
                 res = response.Contains("Ok.\r\n\r\n");

@@ -103,8 +103,7 @@ namespace WexInstaller.Plugins
         private bool IsProcessRunning(string binaryPath)
         {
             string lowerPath = binaryPath.ToLowerInvariant();
-            Process[] procs = Process.GetProcesses();
-            foreach (Process proc in procs)
+            foreach (Process proc in Process.GetProcesses())
             {
                 // The name test comes first so MainModule is read only for mysqld processes; both
                 // paths are lower-cased so the match ignores case. A process whose modules cannot
@@ -194,8 +193,7 @@ namespace WexInstaller.Plugins
                     // keeps the value decided earlier.
                     if(!afterInstallation)
                     {
-                        string foundDataDirValue = this.Owner.GetInstalledProductRegistryKey("FoundExistingDataDir");
-                        this.foundDataDir = foundDataDirValue == "1";
+                        this.foundDataDir = this.Owner.GetInstalledProductRegistryKey("FoundExistingDataDir") == "1";
                     }
                     string ver = this.Owner.GetInstalledProductRegistryKey("Version");
                     Version v = null;
@@ -233,8 +231,7 @@ namespace WexInstaller.Plugins
                     // on both sides of the option; without that shape ExistingConfigFile stays
                     // unset.
                     System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(@" --defaults-file=""(?<iniLocation>.+)?"" ");
-                    string val = ScManager.BinaryPath(this.ServiceName);
-                    System.Text.RegularExpressions.Match m = r.Match(val);
+                    System.Text.RegularExpressions.Match m = r.Match(ScManager.BinaryPath(this.ServiceName));
                     if (m.Success)
                     {
                         this.ExistingConfigFile = Path.GetFullPath(m.Groups["iniLocation"].Value);
@@ -286,8 +283,7 @@ namespace WexInstaller.Plugins
         /// </summary>
         public override void PreAction()
         {
-            Core.ProductState state = this.Owner.CurrentState;
-            if (state == WexInstaller.Core.ProductState.Uninstalling)
+            if (this.Owner.CurrentState == WexInstaller.Core.ProductState.Uninstalling)
             {
                 // The firewall rule is removed by the current Port before the service is stopped.
                 this.RemoveFirewallRule();
@@ -349,8 +345,7 @@ namespace WexInstaller.Plugins
             // Integer division happens before the conversion to double, so step 4 gives 400 / 15 =
             // 26 and step 15 gives 100.
             double stepPercent = (step * 100) / 15;
-            int rounded = (int)Math.Round(stepPercent);
-            return rounded;
+            return (int)Math.Round(stepPercent);
         }
 
         /// <summary>
@@ -497,7 +492,7 @@ namespace WexInstaller.Plugins
             try
             {
                 Shell32.Shell shell = new Shell32.ShellClass();
-                string prog = (string)((Shell32.Folder2)shell.NameSpace(Shell32.ShellSpecialFolderConstants.ssfCOMMONSTARTMENU)).Self.Path;
+                string prog = ((Shell32.Folder2)shell.NameSpace(Shell32.ShellSpecialFolderConstants.ssfCOMMONSTARTMENU)).Self.Path;
                 // The shortcut folder is Programs\MySQL\ProductSubPath under the all-users start
                 // menu.
                 string folder = string.Format(@"{0}\Programs\MySQL\{1}", prog, this.Owner.ProductSubPath);

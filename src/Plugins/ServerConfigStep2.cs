@@ -1,11 +1,8 @@
 using System;
 using System.ComponentModel;
-using System.Drawing;
 using System.Globalization;
-using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
-using System.ServiceProcess;
 using System.Windows.Forms;
 using WexInstaller.Core;
 using WexInstaller.Plugins.Properties;
@@ -177,7 +174,7 @@ namespace WexInstaller.Plugins
 			TextBox passwordField = rootPassword;
 
 			// If we are updating the password field defaults to the existing-box.
-			if ((isUpdate || (Controller.Template != null && Controller.Template.FoundExistingDataDir)))
+			if (isUpdate || (Controller.Template != null && Controller.Template.FoundExistingDataDir))
 			{
 				existingPasswordLabel.Visible = true;
 				existingRootPassword.Visible = true;
